@@ -1,0 +1,9 @@
+/// <summary>
+/// Runs the actions in Awake.
+/// </summary>
+public class OnAwake : TriggerBase {
+
+	public void Awake() {
+		this.ExecuteActions();
+	}
+}

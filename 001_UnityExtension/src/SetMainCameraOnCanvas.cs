@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Assigns the current main camera to the canvas.
+/// </summary>
+public class SetMainCameraOnCanvas : ActionBase
+{
+    public Canvas Canvas;
+
+    protected override bool Execute()
+    {
+        this.Canvas.worldCamera = Camera.main;
+
+        return true;
+    }
+}

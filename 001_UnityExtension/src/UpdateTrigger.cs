@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs the actions every frame.
+/// </summary>
+public class UpdateTrigger : TriggerBase {
+
+	public void Update() {
+		this.ExecuteActions();
+	}
+}
