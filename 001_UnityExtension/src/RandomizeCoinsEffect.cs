@@ -40,6 +40,21 @@ public class RandomizeCoinsEffect : MonoBehaviour
         Invoke("DestroyIt", time + 0.5f);
     }
 
+    private void BeginScale()
+    {
+        GetComponent<DOTweenAnimation>().DOPlay();
+    }
+
+    private void EndCoinEffect()
+    {
+        gameObject.SetActive(false);
+    }
+
+    private void DestroyIt()
+    {
+        Destroy(gameObject);
+    }
+
     public void SaveState()
     {
         Player.Instance.PlayerState.Save();

@@ -38,7 +38,7 @@ namespace GameLibrary
         /// <summary>
         /// Properties win over fields when both match the name; null if neither exists.
         /// </summary>
-        public static MemberInfo GetPropertyOrField(object dataContext, string memberName)
+        public static MemberInfo GetPropertyOrField(this object dataContext, string memberName)
         {
             MemberInfo member = GetProperty(dataContext, memberName);
             if (member == null)

@@ -6,7 +6,7 @@ namespace GameLibrary.Localization
     {
         private string mKey;
         private string mTranlsation;
-        public string Key { get { return mKey; } }
+        public string Key { get { return mKey; } set { mKey = value; } }
 
         public string Tranlsation
         {

@@ -4,6 +4,7 @@ namespace UnityExtension.Binding  {
 	using System.ComponentModel;
 	using System.Reflection;
 	using GameLibrary;
+	using Component = UnityEngine.Component;
 
 	/// <summary>
 	/// One-way binding from a named member on DataContext to a named member on ViewDataContext,

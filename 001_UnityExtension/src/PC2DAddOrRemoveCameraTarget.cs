@@ -1,0 +1,8 @@
+/// <summary>
+/// What a timeline clip does with its camera target.
+/// </summary>
+public enum PC2DAddOrRemoveCameraTarget
+{
+    Add,
+    Remove
+}
