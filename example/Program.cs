@@ -56,6 +56,7 @@ namespace Example
                     Vector3 from = new Vector3(Number(args[0]), Number(args[1])), to = new Vector3(Number(args[2]), Number(args[3]));
                     var steps = Math.Max(1, (int)Number(args[4]));
                     Host.SetPointer(from);
+                    Frames(1);
                     Host.SetMouseButton(true);
                     Frames(1);
                     for (var i = 1; i <= steps; i++)

@@ -14,15 +14,20 @@ public static class NPBinding
     public static GameServices GameServices { get; private set; }
     public static NativeUI UI { get; private set; }
 
-    static NPBinding() { HostReset(); }
+    static NPBinding() { CreateServices(); }
 
-    /// <summary>Host side: every service as on a new start (the cloud's stored values stay).</summary>
-    public static void HostReset()
+    private static void CreateServices()
     {
         CloudServices = new CloudServices();
         Billing = new Billing();
         GameServices = new GameServices();
         UI = new NativeUI();
+    }
+
+    /// <summary>Host side: every service as on a new start (the cloud's stored values stay).</summary>
+    public static void HostReset()
+    {
+        CreateServices();
         CloudServices.ClearEvents();
         Billing.ClearEvents();
     }
