@@ -4,7 +4,12 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Collections.Generic;
+using Assets.PlayerInformations;
 using Assets.Scripts.LocalAchievments;
+using GameLibrary.Persistence;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -56,6 +61,36 @@ namespace Tests
         protected static T Add<T>(string name = "Object") where T : Component
         {
             return new GameObject(name).AddComponent<T>();
+        }
+
+        protected static PlayerState State { get { return Player.Instance.PlayerState; } }
+
+        protected static List<string> Events { get { return AnalyticsEvent.Events.Select(x => x.Key).ToList(); } }
+
+        protected static void Click(string name)
+        {
+            Assert.True(Host.Click(UnityEngine.Object.FindObjectsOfType<Button>().First(x => x.name == name)), name);
+            Host.Step();
+        }
+
+        /// <summary>Scene 0 as the player starts it, the privacy panel accepted.</summary>
+        protected static void StartGame(int frames = 3)
+        {
+            Host.LoadScene(0);
+            Host.Step();
+            if (PlayerPrefs.GetInt("ShowedGDPR", 0) == 0) Click("Accept");
+            Host.Step(frames);
+        }
+
+        /// <summary>Stores a player state in the cloud, as a device that played before left it.</summary>
+        protected static PlayerState CloudState(Action<PlayerState> change)
+        {
+            var state = ClassSerializer.Deserialize<PlayerState>(Resources.Load<TextAsset>("DefaultPlayerState").text);
+            state.InitialStateSet = true;
+            state.DateLastDailyPoints = DateTime.UtcNow;
+            change(state);
+            NPBinding.CloudServices.SetString(PlayerState.PlayerStateKey, ClassSerializer.Serialize(state));
+            return state;
         }
     }
 }

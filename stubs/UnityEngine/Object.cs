@@ -12,7 +12,16 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         private string objectName;
 
-        public string name { get { return objectName; } set { objectName = value; } }
+        /// <summary>A component shares its object's name.</summary>
+        public string name
+        {
+            get { return this is Component && ((Component)this).ownerObject != null ? ((Component)this).ownerObject.name : objectName; }
+            set
+            {
+                if (this is Component && ((Component)this).ownerObject != null) ((Component)this).ownerObject.name = value;
+                else objectName = value;
+            }
+        }
 
         private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
