@@ -191,7 +191,8 @@ namespace Example
             return love;
         }
 
-        private static void Level(int number)
+        /// <summary>Level1 to Level10; DifficultyLevel follows the level's number.</summary>
+        public static void Level(int number)
         {
             MainCamera();
             var canvas = Canvas();

@@ -76,7 +76,8 @@ public class LevelGenerator : MonoBehaviour
     {
         // Runs before the SkipGeneration check, so level-start analytics, the daily reward and the
         // achievement step happen even on hand-built levels.
-        AnalyticsEvent.LevelStart(Player.Instance.PlayerState.CurrentLevel.LevelIndex);
+        if (Player.Instance.PlayerState.CurrentLevel != null)
+            AnalyticsEvent.LevelStart(Player.Instance.PlayerState.CurrentLevel.LevelIndex);
         Player.Instance.PlayerState.CheckDailyReward();
         if (GameMusic.Instance != null)
         {
