@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Collections.Generic;
 using Assets.PlayerInformations;
@@ -10,6 +9,7 @@ using Assets.Scripts.LocalAchievments;
 using GameLibrary.Persistence;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
+using UnityExtension.Persistence;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -24,17 +24,15 @@ namespace Tests
     /// </summary>
     public abstract class GameTest
     {
-        [ModuleInitializer]
-        internal static void UseOwnSaveFolder()
-        {
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
-        }
-
+        /// <summary>
+        /// Each test saves to a folder of its own; saves of the test before, which pick their path
+        /// as they start on the thread pool, are let start first.
+        /// </summary>
         protected GameTest()
         {
-            Host.Reset();
             WaitForSaves();
-            foreach (var file in Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            typeof(GameSaveManager).GetField("cachedDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Application.persistentDataPath);
             Host.Reset();
             typeof(LocalAchievementManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var defaults = LocalAchievementManager.DefaultAchievementManager;
@@ -51,11 +49,24 @@ namespace Tests
             Example.Scenes.Register();
         }
 
-        /// <summary>Saves run on the thread pool; waits until they are written.</summary>
+        /// <summary>
+        /// Saves run on the thread pool: a marker queued after them runs once they have all started,
+        /// then the pool is let finish its work.
+        /// </summary>
         protected static void WaitForSaves()
         {
-            while (ThreadPool.PendingWorkItemCount > 0) Thread.Sleep(5);
-            Thread.Sleep(30);
+            using (var started = new ManualResetEventSlim())
+            {
+                ThreadPool.QueueUserWorkItem(x => started.Set());
+                started.Wait();
+            }
+            long completed;
+            do
+            {
+                completed = ThreadPool.CompletedWorkItemCount;
+                Thread.Sleep(30);
+            }
+            while (ThreadPool.PendingWorkItemCount > 0 || completed != ThreadPool.CompletedWorkItemCount);
         }
 
         protected static T Add<T>(string name = "Object") where T : Component

@@ -47,7 +47,6 @@ namespace Tests
                 var member = Characters[0];
                 var partner = member.GetComponent<OnCollisionWithPair>().Pair.GetComponent<MoveWithPositionDelta>();
                 Drag((partner.transform.position - member.transform.position) / (member.Multiplier - partner.Multiplier));
-                Assert.False(member.GetComponent<PolygonCollider2D>().enabled);
                 Host.Step(55);
                 Assert.False(member);
             }

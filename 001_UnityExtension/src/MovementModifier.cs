@@ -9,12 +9,13 @@ public class MovementModifier : MonoBehaviour {
     public float Modifier = 1f;
 
     /// <summary>
-    /// Reapplied every stay frame so overlapping zones keep overwriting the factor while a
-    /// character remains inside.
+    /// Ground factors are reapplied every stay frame so overlapping zones keep overwriting the
+    /// factor while a character remains inside; roads count only their enter and exit.
     /// </summary>
     void OnTriggerStay2D(Collider2D collision)
     {
-        ChangeMovementModifier(collision);
+        if (!RoadModifier)
+            ChangeMovementModifier(collision);
     }
 
     void OnTriggerEnter2D(Collider2D collision)

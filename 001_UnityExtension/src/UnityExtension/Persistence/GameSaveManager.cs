@@ -59,7 +59,11 @@ namespace UnityExtension.Persistence
             }
             
             var xmlstring = ClassSerializer.Serialize(classToSave);
-            File.WriteAllText(path, xmlstring);
+            // Saves run on pool threads: the file is written aside and moved into place, so a load
+            // never reads it half-written.
+            var writing = path + "." + System.Guid.NewGuid().ToString("N");
+            File.WriteAllText(writing, xmlstring);
+            File.Move(writing, path, true);
         }
 
         /// <summary>
