@@ -79,6 +79,7 @@ namespace Tests
             Assert.Equal(5, Object.FindObjectOfType<LevelGenerator>().CurrentSeed);
 
             var first = TestLevel(-1).CurrentSeed;
+            Assert.Equal("Test Level", Object.FindObjectOfType<OnLevelFinishedSuccessfull>().GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotEqual(first, TestLevel(-1).CurrentSeed);
             Assert.NotEqual(0, LevelGenerator.ObjectPairInfos.Count);
         }

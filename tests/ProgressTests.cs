@@ -41,7 +41,9 @@ namespace Tests
             WaitForSaves();
 
             Host.Reset();
-            StartGame();
+            Host.LoadScene(0);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PrivacyPolicy>());
+            Host.Step();
             Assert.Equal("Level2", Host.ActiveScene.name);
             Assert.Equal(9, State.Coins);
         }

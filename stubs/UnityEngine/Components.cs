@@ -125,6 +125,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        [field: NonSerialized]
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
@@ -264,7 +265,7 @@ namespace UnityEngine
         public float drag;
         public float mass = 1;
         public bool isKinematic;
-        private Vector2? moveTarget;
+        [NonSerialized] private Vector2? moveTarget;
 
         public Vector2 position
         {
@@ -306,11 +307,11 @@ namespace UnityEngine
         public float pitch = 1;
         public bool loop;
         public bool playOnAwake;
-        private double startedAt = -1;
-        private double pausedAfter = -1;
+        [NonSerialized] private double startedAt = -1;
+        [NonSerialized] private double pausedAfter = -1;
 
         /// <summary>Stand-in's own record of the clips PlayOneShot was given.</summary>
-        public readonly List<AudioClip> OneShots = new List<AudioClip>();
+        [NonSerialized] public readonly List<AudioClip> OneShots = new List<AudioClip>();
 
         public bool isPlaying
         {
