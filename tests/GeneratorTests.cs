@@ -81,7 +81,7 @@ namespace Tests
             var first = TestLevel(-1).CurrentSeed;
             Assert.Equal("Test Level", Object.FindObjectOfType<OnLevelFinishedSuccessfull>().GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotEqual(first, TestLevel(-1).CurrentSeed);
-            Assert.NotEqual(0, LevelGenerator.ObjectPairInfos.Count);
+            Assert.NotEmpty(LevelGenerator.ObjectPairInfos);
         }
 
         [Fact]
