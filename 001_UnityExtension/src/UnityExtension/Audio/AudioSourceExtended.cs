@@ -147,8 +147,7 @@ namespace UnityExtension.Audio {
 		/// Execute when you want to reset all properties and play once
 		/// </summary>
 		public void Play() {
-			// Only the three single-start modes begin audio here; playlist modes set IsPlaying but
-			// nothing plays yet.
+			// Playlist modes start with their first clip; Update advances them from there.
 			lock (lockObject) {
 				this.Reset();
 				this.AudioSource.loop = false;
@@ -165,6 +164,10 @@ namespace UnityExtension.Audio {
 
 					case AudioPlayMode.RepeatCurrent:
 						this.AudioSource.loop = true;
+						this.PlayWithSoundSettings();
+						break;
+
+					default:
 						this.PlayWithSoundSettings();
 						break;
 				}
