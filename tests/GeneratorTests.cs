@@ -107,6 +107,26 @@ namespace Tests
         }
 
         [Fact]
+        public void PartnersStartFartherApartOnHarderLevels()
+        {
+            var far = new Dictionary<LevelGenerator.Difficulty, int>();
+            foreach (var difficulty in new[] { LevelGenerator.Difficulty.Level1, LevelGenerator.Difficulty.Level10 })
+            {
+                far[difficulty] = 0;
+                for (var seed = 1; seed <= 15; seed++)
+                {
+                    TestLevel(seed, x => x.DifficultyLevel = difficulty);
+                    foreach (var pair in LevelGenerator.ObjectPairInfos)
+                    {
+                        var tiles = new Vector3((float)System.Math.Round(pair.Position2.x - pair.Position1.x), (float)System.Math.Round(pair.Position2.y - pair.Position1.y));
+                        if (tiles.magnitude > 3) far[difficulty]++;
+                    }
+                }
+            }
+            Assert.True(far[LevelGenerator.Difficulty.Level10] > 1.5 * far[LevelGenerator.Difficulty.Level1]);
+        }
+
+        [Fact]
         public void TreesAndDecorationsFollowTheNearestGroundAndInteractablesTheirRating()
         {
             var never = new InteractableObject { Prefab = new GameObject("Never"), ProbabilityRating = 0, Types = Enum.GetValues(typeof(TileTypes)).Cast<TileTypes>().ToList() };
