@@ -42,7 +42,7 @@ namespace Tests
         [Fact]
         public void BringingEveryPairTogetherWinsTheLevelAndTheNextOneLoadsWithItsName()
         {
-            while (Host.ActiveScene.name == "Level1")
+            for (var pairs = 0; pairs < 10 && Host.ActiveScene.name == "Level1"; pairs++)
             {
                 var member = Characters[0];
                 var partner = member.GetComponent<OnCollisionWithPair>().Pair.GetComponent<MoveWithPositionDelta>();
