@@ -75,7 +75,7 @@ namespace UnityStandIn
             for (var i = 0; i < frames && !Engine.quitRequested; i++) Engine.Step();
         }
 
-        /// <summary>Starts afresh: no objects, time 0, no input, PlayerPrefs read again, services as new.</summary>
+        /// <summary>Starts afresh: no objects, time 0, no input, PlayerPrefs read again, services as new, no text listeners.</summary>
         public static void Reset()
         {
             Engine.Reset();
@@ -83,6 +83,7 @@ namespace UnityStandIn
             PlayerPrefs.Reload();
             AnalyticsEvent.Events.Clear();
             NPBinding.HostReset();
+            TextChanged = null;
             SetScreen(1080, 1920);
         }
     }
