@@ -308,7 +308,7 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 list.AddRange(t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(f =>
-                    !f.IsNotSerialized && (f.DeclaringType.Assembly == typeof(Engine).Assembly
+                    !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.DeclaringType.Assembly == typeof(Engine).Assembly
                         || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))));
             return fields[type] = list.ToArray();
         }
