@@ -74,6 +74,26 @@ namespace Tests
             return new GameObject(name).AddComponent<T>();
         }
 
+        private static readonly Vector3 Center = new Vector3(540, 960);
+
+        /// <summary>A drag of the pointer from the screen's centre by a world distance, in steps the movement takes whole.</summary>
+        protected static void Drag(Vector3 worldDelta, int steps = 0, int framesAfter = 1)
+        {
+            steps = steps > 0 ? steps : (int)(worldDelta.magnitude / 0.3f) + 1;
+            var pixels = worldDelta * (Screen.height / (Camera.main.orthographicSize * 2));
+            Host.SetPointer(Center);
+            Host.Step();
+            Host.SetMouseButton(true);
+            Host.Step();
+            for (var i = 1; i <= steps; i++)
+            {
+                Host.SetPointer(Center + pixels * i / steps);
+                Host.Step();
+            }
+            Host.SetMouseButton(false);
+            Host.Step(framesAfter);
+        }
+
         protected static PlayerState State { get { return Player.Instance.PlayerState; } }
 
         protected static List<string> Events { get { return AnalyticsEvent.Events.Select(x => x.Key).ToList(); } }

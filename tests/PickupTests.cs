@@ -33,20 +33,6 @@ namespace Tests
             return love;
         }
 
-        private void Drag(float worldX, int steps)
-        {
-            Host.SetPointer(new Vector3(540, 960));
-            Host.SetMouseButton(true);
-            Host.Step();
-            for (var i = 1; i <= steps; i++)
-            {
-                Host.SetPointer(new Vector3(540 + worldX * 192 * i / steps, 960));
-                Host.Step();
-            }
-            Host.SetMouseButton(false);
-            Host.Step(6);
-        }
-
         [Fact]
         public void MakeLoveCountsDownWhileACharacterStaysThenBothPartnersCelebrateAndItFadesAway()
         {
@@ -132,13 +118,13 @@ namespace Tests
             character.Multiplier = 1;
 
             character.transform.position = Vector3.zero;
-            Drag(0.25f, 1);
+            Drag(new Vector3(0.25f, 0), 1, 6);
             Assert.Equal(0.275f, character.transform.position.x, 3);
 
             character.transform.position = new Vector3(0, -3);
             Host.Step(5);
             Assert.Equal(0.5f, character.GroundModifier);
-            Drag(0.25f, 1);
+            Drag(new Vector3(0.25f, 0), 1, 6);
             Assert.Equal(0.125f, character.transform.position.x, 3);
         }
 
@@ -150,9 +136,9 @@ namespace Tests
             character.SpeedUpShortly();
             Assert.Equal(2, character.Multiplier);
             Assert.True(character.ExclamationMark.activeSelf);
-            Drag(2, 10);
+            Drag(new Vector3(2, 0), 10, 6);
             Assert.Equal(0.33f + 0.27f * 4 / 9, character.ExclamationMark.GetComponent<SpriteMask>().alphaCutoff, 2);
-            Drag(3, 12);
+            Drag(new Vector3(3, 0), 12, 6);
             Assert.Equal(1, character.Multiplier);
             Assert.False(character.ExclamationMark.activeSelf);
 

@@ -17,26 +17,6 @@ namespace Tests
             Host.Step(60);
         }
 
-        private static readonly Vector3 Center = new Vector3(540, 960);
-
-        /// <summary>A drag of the pointer by a world distance, in steps the movement takes whole.</summary>
-        private static void Drag(Vector3 worldDelta, int steps = 0)
-        {
-            steps = steps > 0 ? steps : (int)(worldDelta.magnitude / 0.3f) + 1;
-            var pixels = worldDelta * (Screen.height / (Camera.main.orthographicSize * 2));
-            Host.SetPointer(Center);
-            Host.Step();
-            Host.SetMouseButton(true);
-            Host.Step();
-            for (var i = 1; i <= steps; i++)
-            {
-                Host.SetPointer(Center + pixels * i / steps);
-                Host.Step();
-            }
-            Host.SetMouseButton(false);
-            Host.Step();
-        }
-
         private static MoveWithPositionDelta[] Characters { get { return Object.FindObjectsOfType<MoveWithPositionDelta>(); } }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace UnityEngine
         internal static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         private static List<GameObject> pendingWake = new List<GameObject>();
         private static HashSet<Tuple<Collider2D, Collider2D>> contacts = new HashSet<Tuple<Collider2D, Collider2D>>();
-        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
         private static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
 
         internal static void Register(GameObject gameObject)
@@ -111,7 +111,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string name, int arguments)
         {
-            var key = type.FullName + "." + name + "/" + arguments;
+            var key = Tuple.Create(type, name, arguments);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (var t = type; t != null && found == null; t = t.BaseType)
