@@ -53,6 +53,8 @@ namespace Tests
             var shuffled = Play(AudioPlayMode.Shuffle, 60);
             Assert.Equal(new[] { "A", "B", "C" }, shuffled.OrderBy(x => x));
             Assert.True(Play(AudioPlayMode.RepeatAndShuffleAll, 60).Count > 3);
+            foreach (var mode in new[] { AudioPlayMode.Shuffle, AudioPlayMode.RepeatAndShuffleAll })
+                Assert.True(Enumerable.Range(0, 10).Select(seed => { UnityEngine.Random.InitState(seed); return Play(mode, 1)[0]; }).Distinct().Count() > 1);
 
             var effect = Add<AudioSourceExtended>("Effect");
             effect.AudioClips = Clips;

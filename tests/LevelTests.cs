@@ -101,11 +101,12 @@ namespace Tests
         }
 
         [Fact]
-        public void OnlyABoughtFirstProductUnlocksEveryLevel()
+        public void OnlyABoughtFirstProductUnlocksEveryLevelAlsoWhenARetriedRequestSucceeds()
         {
             Assert.False(State.Levels[1].Unlocked);
 
             NPBinding.Billing.MarkPurchasedForTest(NPBinding.Billing.Products[0]);
+            NPBinding.Billing.FailingRequests = 3;
             NPBinding.Billing.RequestForBillingProducts();
             Assert.True(State.Levels.All(x => x.Unlocked));
         }

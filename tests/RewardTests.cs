@@ -55,22 +55,24 @@ namespace Tests
         }
 
         [Fact]
-        public void FinishingLevelsStepsTheAchievementsWhichPayThreeCoinsAtTheirEnd()
+        public void FinishingLevelsStepsTheAchievementsWhichPayThreeCoinsOnceTheReportAtTheirEndSucceeds()
         {
             StartGame();
             LocalAchievment finished = null;
             LocalAchievementManager.Instance.OnAchievmentFinished += x => finished = x;
-            for (var i = 0; i < 3; i++)
+            for (var i = 0; i < 4; i++)
             {
+                NPBinding.GameServices.ReportSucceeds = i != 2;
                 State.LeveFinished();
                 Host.Step();
+                if (i == 2) Assert.Equal(18 - 6, State.Coins);
             }
             Assert.Equal("Novice", finished.Id);
-            Assert.Equal(100, NPBinding.GameServices.ReportedProgress["Novice"]);
-            Assert.Equal(3.0 / 7 * 100, NPBinding.GameServices.ReportedProgress["Apprentice"], 3);
-            Assert.Equal(4, NPBinding.GameServices.ReportedProgress["Persistent"]);
-            Assert.Contains("AchievementUnlocked", Events);
-            Assert.Equal(18 - 6 + 3, State.Coins);
+            Assert.Equal(4.0 / 3 * 100, NPBinding.GameServices.ReportedProgress["Novice"], 3);
+            Assert.Equal(4.0 / 7 * 100, NPBinding.GameServices.ReportedProgress["Apprentice"], 3);
+            Assert.Equal(5, NPBinding.GameServices.ReportedProgress["Persistent"]);
+            Assert.Single(Events, "AchievementUnlocked");
+            Assert.Equal(18 - 8 + 3, State.Coins);
         }
 
         [Fact]

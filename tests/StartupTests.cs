@@ -50,8 +50,20 @@ namespace Tests
             NPBinding.CloudServices.FailingInitialisations = 3;
             StartGame();
             Assert.Equal(2, Events.Count(x => x == "CloudstorageRetry"));
-            Assert.Contains("Cloud storage did not answer, trying again...", subTexts);
+            var retry = "Cloud storage did not answer, trying again...";
+            Assert.Equal(new[] { "Connecting to cloud storage...", retry, retry, "Signing in to the game service..." }, subTexts);
             Assert.Contains("CanNotInitalizeStorage", Events);
+            Assert.Equal("Level1", Host.ActiveScene.name);
+        }
+
+        [Fact]
+        public void FailingProductRequestsAreRetriedThreeTimesThenTheGameGoesOn()
+        {
+            NPBinding.Billing.MarkPurchasedForTest(NPBinding.Billing.Products[0]);
+            NPBinding.Billing.FailingRequests = 5;
+            StartGame();
+            Assert.Equal(1, NPBinding.Billing.FailingRequests);
+            Assert.False(State.Levels[1].Unlocked);
             Assert.Equal("Level1", Host.ActiveScene.name);
         }
 
@@ -59,6 +71,7 @@ namespace Tests
         public void AFailedLoginShowsTheRetryDialogAndRetryRedoesTheLogin()
         {
             NPBinding.GameServices.AuthenticationSucceeds = false;
+            NPBinding.CloudServices.FailingInitialisations = 1;
             StartGame();
             Assert.Equal(0, Host.ActiveScene.buildIndex);
             Assert.Contains("GameServiceLoginError", Events);
@@ -81,6 +94,7 @@ namespace Tests
             Assert.Contains("GameServiceNotSupported", Events);
 
             NPBinding.UI.Answer("Retry");
+            Host.Step();
             Assert.Contains("RetryCloudServicesInit", Events);
             Assert.NotNull(NPBinding.UI.OpenDialog);
 

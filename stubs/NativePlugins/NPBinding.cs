@@ -63,11 +63,12 @@ namespace VoxelBusters.NativePlugins
             return Path.Combine(folder, key);
         }
 
+        /// <summary>Answers on the next frame, as the service answers later over the network.</summary>
         public void Initialise()
         {
             var success = FailingInitialisations <= 0;
             FailingInitialisations--;
-            if (KeyValueStoreDidInitialiseEvent != null) KeyValueStoreDidInitialiseEvent(success);
+            Engine.nextFrame.Add(() => { if (KeyValueStoreDidInitialiseEvent != null) KeyValueStoreDidInitialiseEvent(success); });
         }
 
         public string GetString(string key) { return File.Exists(PathOf(key)) ? File.ReadAllText(PathOf(key)) : null; }
@@ -101,9 +102,14 @@ namespace VoxelBusters.NativePlugins
 
         internal static void ClearEvents() { DidFinishRequestForBillingProductsEvent = null; }
 
+        /// <summary>Host side: how many of the next product requests fail.</summary>
+        public int FailingRequests;
+
         public void RequestForBillingProducts()
         {
-            if (DidFinishRequestForBillingProductsEvent != null) DidFinishRequestForBillingProductsEvent(Products.ToArray(), null);
+            var success = FailingRequests <= 0;
+            FailingRequests--;
+            if (DidFinishRequestForBillingProductsEvent != null) DidFinishRequestForBillingProductsEvent(success ? Products.ToArray() : null, success ? null : "Request failed");
         }
 
         /// <summary>Nothing is bought here: false unless a test's own call marked the product.</summary>
@@ -128,9 +134,10 @@ namespace VoxelBusters.NativePlugins
 
     public class GameServices
     {
-        /// <summary>Host side: whether the service exists and whether a login succeeds.</summary>
+        /// <summary>Host side: whether the service exists, whether a login succeeds and whether a report does.</summary>
         public bool Available = true;
         public bool AuthenticationSucceeds = true;
+        public bool ReportSucceeds = true;
 
         /// <summary>Host side: the last percentage reported per achievement id.</summary>
         public readonly Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
@@ -143,8 +150,8 @@ namespace VoxelBusters.NativePlugins
 
         public void ReportProgressWithGlobalID(string globalID, double percentageCompleted, Action<bool, string> onCompletion)
         {
-            ReportedProgress[globalID] = percentageCompleted;
-            onCompletion(true, null);
+            if (ReportSucceeds) ReportedProgress[globalID] = percentageCompleted;
+            onCompletion(ReportSucceeds, ReportSucceeds ? null : "Report failed");
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's player loop: waking, messages by name, invokes, coroutines,
-// destroys, scene loads and 2D contacts. Not Unity's code; written from this project's callers.
+// destroys, scene loads, 2D contacts and the native services' answers. Not Unity's code; written
+// from this project's callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +25,7 @@ namespace UnityEngine
         internal static List<Invocation> invokes = new List<Invocation>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Func<bool>> tweens = new List<Func<bool>>();
+        internal static List<Action> nextFrame = new List<Action>();
         internal static List<Exception> exceptions = new List<Exception>();
         internal static double time;
         internal static double levelLoadTime;
@@ -156,6 +158,9 @@ namespace UnityEngine
             frameCount++;
             time += 0.02 * timeScale;
             Input.NextFrame();
+            var answers = nextFrame;
+            nextFrame = new List<Action>();
+            foreach (var answer in answers) answer();
             foreach (var behaviour in Running().Where(x => !x.started).ToList())
             {
                 if (behaviour.destroyed || behaviour.started || !behaviour.isActiveAndEnabled) continue;
@@ -423,6 +428,7 @@ namespace UnityEngine
             invokes.Clear();
             coroutines.Clear();
             tweens.Clear();
+            nextFrame.Clear();
             exceptions.Clear();
             contacts.Clear();
             pendingWake.Clear();

@@ -147,7 +147,8 @@ namespace UnityExtension.Audio {
 		/// Execute when you want to reset all properties and play once
 		/// </summary>
 		public void Play() {
-			// Playlist modes start with their first clip; Update advances them from there.
+			// Playlist modes start with their first clip, the shuffle modes with a random one; Update
+			// advances them from there.
 			lock (lockObject) {
 				this.Reset();
 				this.AudioSource.loop = false;
@@ -159,6 +160,8 @@ namespace UnityExtension.Audio {
 						break;
 
 					case AudioPlayMode.PlayOnceRandomized:
+					case AudioPlayMode.Shuffle:
+					case AudioPlayMode.RepeatAndShuffleAll:
 						this.PlayRandomSong();
 						break;
 
