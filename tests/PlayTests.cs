@@ -13,6 +13,8 @@ namespace Tests
     {
         public PlayTests()
         {
+            // A fixed layout: some seeds give a pair of nearly equal speeds that no straight drag brings together.
+            CloudState(x => { x.Coins = 18; x.Levels[0].SetNewSeed(1); });
             StartGame();
             Host.Step(60);
         }
