@@ -117,9 +117,12 @@ namespace Tests
             inner.ItemRemoved = x => events.Add("-" + x);
             list.Insert(0, 9);
             list.RemoveAt(1);
-            Assert.True(list.Remove(7));
+            Assert.False(list.Remove(7));
             list.Clear();
             Assert.Equal(new[] { "+9", "-1", "-7", "-3", "-2", "-9" }, events);
+            list.Add(1);
+            foreach (var item in list) list.Add(item);
+            Assert.Equal(new[] { 1, 1 }, list);
 
             Assert.Equal(0.25f, MathLibrary.GetRatio(50, 200));
             Assert.Equal(0, new List<int>().GetRandom());

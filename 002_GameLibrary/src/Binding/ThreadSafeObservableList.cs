@@ -11,7 +11,8 @@ namespace GameLibrary.Binding
     public class ThreadSafeObservableList<T> : IList<T>
     {
         private readonly ObservableList<T> internalList = new ObservableList<T>();
-        private readonly object lockObject = new object();
+        // An empty array rather than a plain object, so binary serialization can carry the lock.
+        private readonly object lockObject = new object[0];
 
         #region IList<T> Members
 
@@ -57,27 +58,27 @@ namespace GameLibrary.Binding
         }
 
         /// <summary>
-        /// Always returns true, whether or not the item was found.
+        /// Returns whether the item was found and removed.
         /// </summary>
         public bool Remove(T item)
         {
             lock (lockObject)
             {
+                var contained = internalList.Contains(item);
                 internalList.Remove(item);
-                return true;
+                return contained;
             }
         }
 
         public IEnumerator<T> GetEnumerator()
         {
-            // The lock covers only creating the enumerator; iteration itself runs unlocked and can
-            // fail if another thread changes the list.
-            lock (lockObject) return internalList.GetEnumerator();
+            // Enumerates a copy taken under the lock, so another thread's changes cannot break it.
+            lock (lockObject) return new List<T>(internalList).GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            lock (lockObject) return internalList.GetEnumerator();
+            lock (lockObject) return new List<T>(internalList).GetEnumerator();
         }
 
         public int IndexOf(T item)
