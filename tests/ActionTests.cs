@@ -61,6 +61,14 @@ namespace Tests
             Host.Step(20);
             Assert.True(near.velocity.x < -2);
             Assert.Equal(0, far.velocity.x);
+
+            // A pull off the world's origin turns nothing.
+            var side = Body(2, 1);
+            blast.transform.position = new Vector3(0, 1);
+            pull.ExecuteAction();
+            Host.Step();
+            Assert.True(side.velocity.x < 0);
+            Assert.Equal(0, side.angularVelocity);
         }
 
         [Fact]

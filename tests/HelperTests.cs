@@ -78,18 +78,27 @@ namespace Tests
             Assert.Single(manager.GetComponents<AudioSourceExtended>());
             connector.PlaySound(false);
             Assert.Equal(2, manager.GetComponents<AudioSourceExtended>().Length);
+            Host.Step(10);
+            for (var i = 0; i < 2; i++, Host.Step(10)) manager.PlayPooledSource(AudioTypeDefinition.Effect, AudioPlayMode.PlayContinous, Clips[1]);
+            Assert.Equal(3, manager.GetComponents<AudioSourceExtended>().Length);
+            Assert.Equal("B", manager.GetComponents<AudioSource>().Last().clip.name);
             connector.AudioConnectorMode = AudioConnectorMode.SharedAudioSource;
-            connector.AudioSource = effect;
+            effect.Identifier = "Shared";
+            manager.SharedAudioSources = new[] { effect };
+            connector.SharedAudioSourceIdentifier = "Shared";
             connector.PlaySound(false);
             Assert.True(effect.IsPlaying);
             connector.StopSound();
             Assert.False(effect.IsPlaying);
         }
 
+        [System.Xml.Serialization.XmlInclude(typeof(LongNote))]
         public class Note
         {
             public string Text { get; set; }
         }
+
+        public class LongNote : Note { }
 
         [Fact]
         public void SaveFilesAreKeptPerTypeAndNameAndADefaultIsMadeWhenMissing()
@@ -101,6 +110,8 @@ namespace Tests
             GameSaveManager.Save(new Note { Text = "kept" }, "second", "folder");
             Assert.Equal("kept", GameSaveManager.Load<Note>("second", "folder").Text);
             Assert.Equal(new[] { "first" }, GameSaveManager.LoadFiles<Note>().Select(Path.GetFileName));
+            GameSaveManager.Save<Note>(new LongNote { Text = "derived" }, "third");
+            Assert.IsType<LongNote>(GameSaveManager.Load<Note>("third"));
             Assert.Empty(GameSaveManager.LoadFiles("Nothing"));
             Assert.True(GameSaveManager.Delete<Note>("first"));
             Assert.False(GameSaveManager.Delete<Note>("first"));
@@ -167,7 +178,7 @@ namespace Tests
             Host.Step();
             Assert.False(child.GetComponent<MeshRenderer>().enabled);
             Assert.Equal(0.5f, parent.GetComponent<SpriteRenderer>().color.a);
-            Assert.Equal(new Vector3(2, 3, 1), parent.transform.localScale);
+            Assert.Equal(new Vector3(2.5f, 100f / 30, 1), parent.transform.localScale);
             animation.CurrentValue = animation.EndValue;
             Host.Step();
             Assert.Equal(1, finished);
@@ -190,8 +201,8 @@ namespace Tests
             recorder.ScreenshotName = Path.Combine(Application.persistentDataPath, "shot");
             recorder.CaptureScreenshot();
             recorder.CaptureScreenshot();
-            Assert.Equal(new[] { "shot2.bmp", "shot3.bmp" }, Directory.GetFiles(Application.persistentDataPath, "shot*").Select(Path.GetFileName).OrderBy(x => x));
-            Assert.Equal(54 + 24, new FileInfo(recorder.ScreenshotName + "2.bmp").Length);
+            Assert.Equal(new[] { "shot2.png", "shot3.png" }, Directory.GetFiles(Application.persistentDataPath, "shot*").Select(Path.GetFileName).OrderBy(x => x));
+            Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(recorder.ScreenshotName + "2.png"), 1, 3));
         }
 
         [Fact]

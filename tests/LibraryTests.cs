@@ -90,7 +90,7 @@ namespace Tests
             var third = pool.Get("Heart Particle System");
             Assert.NotNull(third);
             pool.PooledObjectGroups[0].GrowPooledObjects = false;
-            Assert.Null(pool.PooledObjectGroups[0].GetPooledObject());
+            Assert.Null(pool.Get("Heart Particle System"));
             second.SetActive(false);
             Assert.Same(second, pool.PooledObjectGroups[0].GetPooledObject());
 
@@ -166,6 +166,7 @@ namespace Tests
             var shadow = text.AddComponent<TextMeshShadow>();
             shadow.Offset = new Vector3(0.1f, -0.1f);
             shadow.Color = Color.black;
+            text.transform.localScale = new Vector3(2, 2, 1);
             text.SetActive(true);
             Host.Step();
             var child = text.transform.GetChild(0);
@@ -176,6 +177,10 @@ namespace Tests
             Assert.Equal("UI Layer", child.GetComponent<MeshRenderer>().sortingLayerName);
             Assert.Equal(shadow.Offset, child.localPosition);
             Assert.Equal(1, text.transform.childCount);
+            Assert.Equal(text.transform.lossyScale, child.lossyScale);
+            var copy = UnityEngine.Object.Instantiate(text);
+            Host.Step();
+            Assert.Equal(1, copy.transform.childCount);
 
             var clone = new GameObject("Clone", typeof(TextMesh)).AddComponent<TextMeshShadow>();
             clone.IsClone = true;
@@ -193,13 +198,15 @@ namespace Tests
             Host.Step(25);
             Assert.Equal(5, mover.transform.localPosition.x, 1);
             var second = mover.MoveToPosition(new Vector3(0, 10), 0.2f, new Vector3(1, 0));
-            Assert.Equal(new[] { Guid.Empty, first }, finished);
+            Assert.Equal(new[] { first }, finished);
             Host.Step(11);
             Assert.Equal(new Vector3(1, 10), mover.transform.localPosition);
-            Assert.Equal(second, finished.Last());
-            Assert.NotEqual(Guid.Empty, mover.ClearOffset(0.2f));
-            Host.Step(11);
+            var third = mover.ClearOffset(0.2f);
+            Host.Step();
+            Assert.Equal(10, mover.transform.localPosition.y);
+            Host.Step(10);
             Assert.Equal(new Vector3(0, 10), mover.transform.localPosition);
+            Assert.Equal(new[] { first, second, third }, finished);
             Assert.Equal(Guid.Empty, mover.ClearOffset(0.2f));
 
             new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";

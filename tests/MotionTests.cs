@@ -88,9 +88,9 @@ namespace Tests
             retarget.ExecuteAction();
             toPosition.ExecuteAction();
             Host.Step(3);
-            Assert.Equal(4, lerp.transform.position.y, 3);
-            Host.Step(5);
             Assert.Equal(6, lerp.transform.position.y, 3);
+            Host.Step(5);
+            Assert.Equal(8, lerp.transform.position.y, 3);
 
             var set = lerp.AddComponent<SetPosition>();
             set.GameObjectToChangePosition = lerp;

@@ -34,6 +34,12 @@ namespace Tests
             Assert.True(coins.All(x => !x || !x.gameObject.activeSelf));
             Host.Step(25);
             Assert.True(coins.All(x => !x));
+
+            // A first coin drawing the shortest flight still lives to save the state.
+            typeof(RandomizeCoinsEffect).GetField("random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(146));
+            GotCoins.Instance.AddCoins(1);
+            Host.Step(50);
+            Assert.Contains("<Coins>8</Coins>", NPBinding.CloudServices.GetString("PlayerState"));
         }
 
         [Fact]

@@ -191,9 +191,10 @@ namespace Tests
             scene.GetComponent<EventActionTriggerBase>().ExecuteOnSuccess = true;
             var failure = Trigger<EventActionTriggerBase>(scene, onFailure);
             failure.EventActionBase = forward;
-            failure.ExecuteOnFailure = true;
+            failure.ExecuteOnStopFailure = true;
             scene.SetActive(true);
             forward.ExecuteAction();
+            forward.StopAction();
             forward.ActionBaseToExecute = onSuccess;
             forward.StopAction();
             Assert.Equal(1, Count(onSuccess));

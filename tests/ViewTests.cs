@@ -42,7 +42,7 @@ namespace Tests
             Assert.Contains("Nothing.Here", error.Message);
             Assert.Contains("en", error.Message);
 
-            var german = new TranslationManager();
+            var german = new TranslationManager { LanguageCode = "de" };
             german.Translations.Add(new Translation { Key = "Level.Name", Tranlsation = "Stufe {0}" });
             GameSaveManager.Save(german, "Translation_de.trn");
             string changed = null;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -25,9 +26,8 @@ public class AddExplosionForce2D : ActionBase
 
     protected override bool Execute()
     {
-        // Overlaps per collider, so a body with several colliders in range is pushed once for
-        // each.
-        var objects = Physics2D.OverlapCircleAll(StartingPoint.position, Radius, LayersToInclude);
+        // One collider per body, so a body with several colliders in range is pushed once.
+        var objects = Physics2D.OverlapCircleAll(StartingPoint.position, Radius, LayersToInclude).GroupBy(x => x.attachedRigidbody).Select(x => x.First());
 
         foreach (var Object in objects)
         {
@@ -38,8 +38,8 @@ public class AddExplosionForce2D : ActionBase
 
                 var distance = Vector2.Distance(StartingPoint.position, Object.transform.position);
                 // Force is scaled by 1/(distance+1); e.g. multiplier 10 at distance 1 gives 5.
-                // Applied at the ray's hit point, which is zero when the ray hits nothing.
-                Object.attachedRigidbody.AddForceAtPosition(direction * ForceMultiplicator / (distance + 1), Physics2D.Raycast(StartingPoint.position, direction,Radius).point, ForceMode2D);
+                // Applied at the object's position, so the push itself adds no torque.
+                Object.attachedRigidbody.AddForceAtPosition(direction * ForceMultiplicator / (distance + 1), Object.transform.position, ForceMode2D);
 
                 if (AddTorgue)
                 {

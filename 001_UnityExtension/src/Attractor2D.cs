@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -28,14 +29,15 @@ public class Attractor2D : ActionBase
 
     protected override bool Execute()
     {
-        // Calling Execute again without Stop adds another repeat and doubles the pull.
+        // Calling Execute again without Stop restarts the one repeat.
+        CancelInvoke("AttractObjects");
         InvokeRepeating("AttractObjects", 0, RepeatRate);
         return true;
     }
 
     public void AttractObjects()
     {
-        var objects = Physics2D.OverlapCircleAll(StartingPoint.position, Radius, LayersToInclude);
+        var objects = Physics2D.OverlapCircleAll(StartingPoint.position, Radius, LayersToInclude).GroupBy(x => x.attachedRigidbody).Select(x => x.First());
 
         foreach (var Object in objects)
         {
@@ -47,7 +49,7 @@ public class Attractor2D : ActionBase
 
                 var distance = Vector2.Distance(StartingPoint.position, Object.transform.position);
                 // Same 1/(distance+1) falloff; e.g. multiplier 10 at distance 4 gives 2.
-                Object.attachedRigidbody.AddForceAtPosition(direction * ForceMultiplicator / (distance + 1), Physics2D.Raycast(StartingPoint.position, direction, Radius).point, ForceMode2D);
+                Object.attachedRigidbody.AddForceAtPosition(direction * ForceMultiplicator / (distance + 1), Object.transform.position, ForceMode2D);
 
 
                 if (AddTorgue)

@@ -27,6 +27,7 @@ public class ChangeCameraOrthographicSize : ActionBase
     protected override bool Execute()
     {
         increaseSize = true;
+        CancelInvoke("IncreaseSize");
         InvokeRepeating("IncreaseSize", 0, CameraLerpDeltaTime);
         return true;
     }
@@ -78,6 +79,7 @@ public class ChangeCameraOrthographicSize : ActionBase
     protected override bool Stop()
     {
         increaseSize = false;
+        CancelInvoke("DecreaseSize");
         InvokeRepeating("DecreaseSize", 0, CameraLerpDeltaTime);
         return true;
     }

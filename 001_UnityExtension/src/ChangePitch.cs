@@ -31,6 +31,7 @@ public class ChangePitch : ActionBase
             if (Mathf.Approximately(AudioSource.pitch, currentPitchGoal))
             {
                 changing = false;
+                return;
             }
 
             // Picks the step sign so the pitch moves toward the goal whatever the sign of

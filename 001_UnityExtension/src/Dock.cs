@@ -38,10 +38,12 @@ public class Dock : ActionBase
     public Transform ParentTransform;
 
     /// <summary>
-    /// Links both ways, replacing any earlier partner of either dock.
+    /// Links both ways, replacing any earlier partner of either dock; those are unlinked.
     /// </summary>
     public void SetDockBehaviour(Dock dock)
     {
+        if (this.DockedBehaviour != null) this.DockedBehaviour.DockedBehaviour = null;
+        if (dock.DockedBehaviour != null) dock.DockedBehaviour.DockedBehaviour = null;
         dock.DockedBehaviour = this;
         this.DockedBehaviour = dock;
     }

@@ -16,29 +16,28 @@ public class EventActionTriggerBase : TriggerBase {
 	public Boolean ExecuteOnStopFailure;
 	
 	/// <summary>
-	/// Both events share one handler, so the result flag alone decides; a success fires for
-	/// ExecuteOnSuccess and ExecuteOnStopSuccess alike.
+	/// Both events share one handler, told which event called it; the execute flags answer an
+	/// execute and the stop flags a stop.
 	/// </summary>
 	public void Awake() {
-		this.EventActionBase.ActionExecuted += this.ActionBaseCallback;
-		this.EventActionBase.ActionStopped += this.ActionBaseCallback;
+		this.EventActionBase.ActionExecuted += result => this.ActionBaseCallback(result, false);
+		this.EventActionBase.ActionStopped += result => this.ActionBaseCallback(result, true);
 	}
 
-	private void ActionBaseCallback(Boolean result) {
-		// With two matching flags set the actions run twice for one callback.
-		if (this.ExecuteOnSuccess && result) {
+	private void ActionBaseCallback(Boolean result, Boolean stopped) {
+		if (this.ExecuteOnSuccess && result && !stopped) {
 			this.ExecuteActions();
 		}
 
-		if (this.ExecuteOnStopSuccess && result) {
+		if (this.ExecuteOnStopSuccess && result && stopped) {
 			this.ExecuteActions();
 		}
 
-		if (this.ExecuteOnFailure && result == false) {
+		if (this.ExecuteOnFailure && result == false && !stopped) {
 			this.ExecuteActions();
 		}
 
-		if (this.ExecuteOnStopFailure && result == false) {
+		if (this.ExecuteOnStopFailure && result == false && stopped) {
 			this.ExecuteActions();
 		}
 	}

@@ -21,7 +21,8 @@ public class InvokeActionBase : ActionBase
         if (Repeating)
         {
             // Unity finds the method by name, so this calls the new ExecuteAction below, not the
-            // base condition check.
+            // base condition check. An earlier repeat is cancelled, so only one runs.
+            CancelInvoke("ExecuteAction");
             InvokeRepeating("ExecuteAction", InSeconds, RepeatRate);
         }
         else

@@ -36,9 +36,9 @@ public class LerpToPosition : ActionBase
         if (executing)
         {
             // The lerp runs from the start with a live target, so a moving target is followed. The
-            // ratio is applied before it grows, so the last frame may stop short of 1.
-            TransformToLerp.position = Vector3.Lerp(startPosition, TransformToLerpTo.position, currentRatio);
+            // ratio grows before it is applied, so the last frame reaches the target.
             currentRatio += DeltaRatio;
+            TransformToLerp.position = Vector3.Lerp(startPosition, TransformToLerpTo.position, currentRatio);
 
             // Because the step is per frame, the duration depends on frame rate; e.g. 0.02 takes
             // 50 frames.

@@ -303,7 +303,7 @@ public class LevelGenerator : MonoBehaviour
 
 
 
-        for (int i = 0; i < UnityEngine.Random.Range(1, MaxTrees); i++)
+        for (int i = 0, count = UnityEngine.Random.Range(1, MaxTrees); i < count; i++)
         {
             // Trees, decorations and interactables only take tiles no earlier placement has marked
             // used.
@@ -329,7 +329,7 @@ public class LevelGenerator : MonoBehaviour
             tile.IsUsed = true;
         }
 
-        for (int i = 0; i < UnityEngine.Random.Range(MinDecorations, MaxDecorations); i++)
+        for (int i = 0, count = UnityEngine.Random.Range(MinDecorations, MaxDecorations); i < count; i++)
         {
             var tile = SeededRandom.GetSeededRandom(characterTiles.Where(x => !x.IsUsed));
             var position = GetPosition(characterTileWidht, characterTileHeight, tile);
@@ -352,7 +352,7 @@ public class LevelGenerator : MonoBehaviour
         }
 
 
-        for (int i = 0; i < UnityEngine.Random.Range(MinInteractableObjects, MaxInteractableObjects+1); i++)
+        for (int i = 0, count = UnityEngine.Random.Range(MinInteractableObjects, MaxInteractableObjects+1); i < count; i++)
         {
             var tile = SeededRandom.GetSeededRandom(characterTiles.Where(x => !x.IsUsed));
             var position = GetPosition(characterTileWidht, characterTileHeight, tile);

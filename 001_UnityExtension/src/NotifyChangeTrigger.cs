@@ -20,11 +20,18 @@ public class NotifyChangeTrigger : TriggerBase {
 			throw new ArgumentException("The Monobeahviour you add to this trigger needs to implement INotifyPropertyChanged");
 		}
 
-		// The handler is never removed, so the source keeps this trigger referenced.
+		// The handler is removed on destroy, so the source does not keep this trigger referenced.
 		notifyDataSource.PropertyChanged += this.NotifyChangedOnPropertyChanged;
 
 		if (RunOnStart) {
 			ExecuteActions();
+		}
+	}
+
+	public void OnDestroy() {
+		var notifyDataSource = this.INotifyChangedBehaviour as INotifyPropertyChanged;
+		if (notifyDataSource != null) {
+			notifyDataSource.PropertyChanged -= this.NotifyChangedOnPropertyChanged;
 		}
 	}
 

@@ -34,10 +34,11 @@ public class RandomizeCoinsEffect : MonoBehaviour
             new Vector3(transform.position.x * firstPositionOffset, Mathf.Lerp(transform.position.y, Camera.main.pixelHeight - 20, secondPositionOffset)),
             new Vector3(20, Camera.main.pixelHeight - 20)
         }, time, PathType.CatmullRom, PathMode.Full3D);
-        // Scaling starts 0.15 s before arrival, and the object is removed 0.5 s after arrival.
+        // Scaling starts 0.15 s before arrival, and the object is removed 0.5 s after the latest
+        // arrival, so the first coin lives to save the state.
         Invoke("BeginScale", time - 0.15f);
         Invoke("EndCoinEffect", time);
-        Invoke("DestroyIt", time + 0.5f);
+        Invoke("DestroyIt", MaxTime + 0.5f);
     }
 
     private void BeginScale()

@@ -28,10 +28,9 @@ public class RectTransformSprite : MonoBehaviour {
     {
         if (ResizeSpriteToMatchRect)
         {
-            // The cast cuts the factor down to whole numbers: a 150 wide rect and a 100 wide
-            // sprite give 1, and anything smaller than the sprite gives 0.
-            int xFactor = (int)((rectTransform.rect.width) / spriteWidth);
-            int yFactor = (int)((rectTransform.rect.height) / spriteHeight);
+            // The factor may be fractional: a 150 wide rect and a 100 wide sprite give 1.5.
+            float xFactor = (rectTransform.rect.width) / spriteWidth;
+            float yFactor = (rectTransform.rect.height) / spriteHeight;
             this.transform.localScale = new Vector3(xFactor, yFactor, transform.localScale.z);
         }        
     }

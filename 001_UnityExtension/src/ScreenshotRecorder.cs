@@ -48,7 +48,7 @@ public class ScreenshotRecorder : MonoBehaviour
     {
         lock (LockObject)
         {
-            ScreenCapture.CaptureScreenshot(this.ScreenshotName + ScreenshotNumber + ".bmp");
+            ScreenCapture.CaptureScreenshot(this.ScreenshotName + ScreenshotNumber + ".png");
             ScreenshotNumber++;
         }
     }

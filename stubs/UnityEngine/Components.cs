@@ -79,6 +79,7 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
         public int sortingOrder;
         public Material material = new Material("Default");
+        public Material sharedMaterial { get { return material; } set { material = value; } }
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
 
@@ -283,7 +284,13 @@ namespace UnityEngine
             if (!isKinematic) velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1);
         }
 
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode) { AddForce(force, mode); }
+        /// <summary>Stand-in's own: the torque is the force's turn about the body's position.</summary>
+        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode)
+        {
+            AddForce(force, mode);
+            var arm = position - this.position;
+            AddTorque(arm.x * force.y - arm.y * force.x, mode);
+        }
 
         public void AddTorque(float torque, ForceMode2D mode)
         {

@@ -157,20 +157,36 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes a blank placeholder bitmap of the screen's size.</summary>
+        /// <summary>Writes a blank placeholder PNG of the screen's size: Unity writes PNG data.</summary>
         public static void CaptureScreenshot(string filename)
         {
-            int width = Screen.width, height = Screen.height, row = (width * 3 + 3) / 4 * 4;
-            var header = new byte[54];
-            BitConverter.GetBytes((short)0x4D42).CopyTo(header, 0);
-            BitConverter.GetBytes(54 + row * height).CopyTo(header, 2);
-            BitConverter.GetBytes(54).CopyTo(header, 10);
-            BitConverter.GetBytes(40).CopyTo(header, 14);
-            BitConverter.GetBytes(width).CopyTo(header, 18);
-            BitConverter.GetBytes(height).CopyTo(header, 22);
-            BitConverter.GetBytes((short)1).CopyTo(header, 26);
-            BitConverter.GetBytes((short)24).CopyTo(header, 28);
-            File.WriteAllBytes(filename, header.Concat(new byte[row * height]).ToArray());
+            var pixels = new MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Optimal, true))
+                zlib.Write(new byte[(Screen.width * 3 + 1) * Screen.height]);
+            var header = BigEndian(Screen.width).Concat(BigEndian(Screen.height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray();
+            using (var file = File.Create(filename))
+            {
+                file.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+                Chunk(file, "IHDR", header);
+                Chunk(file, "IDAT", pixels.ToArray());
+                Chunk(file, "IEND", new byte[0]);
+            }
         }
+
+        private static void Chunk(Stream file, string type, byte[] data)
+        {
+            var body = type.Select(x => (byte)x).Concat(data).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (var b in body)
+            {
+                crc ^= b;
+                for (var k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            file.Write(BigEndian(data.Length));
+            file.Write(body);
+            file.Write(BigEndian((int)~crc));
+        }
+
+        private static byte[] BigEndian(int value) { return Enumerable.Reverse(BitConverter.GetBytes(value)).ToArray(); }
     }
 }

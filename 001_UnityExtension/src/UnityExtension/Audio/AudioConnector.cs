@@ -41,6 +41,9 @@ namespace UnityExtension.Audio {
 		public void PlaySound(Boolean force) {
 			switch (this.AudioConnectorMode) {
 				case AudioConnectorMode.SharedAudioSource:
+					if (this.AudioSource == null) {
+						this.AudioSource = AudioManager.Instance.GetSharedAudioSource(this.SharedAudioSourceIdentifier);
+					}
 					this.AudioSource.Play(force);
 					break;
 				case AudioConnectorMode.PooledAudioSource:

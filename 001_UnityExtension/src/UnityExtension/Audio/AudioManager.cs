@@ -83,9 +83,9 @@ namespace UnityExtension.Audio {
 		/// Plays a pooled source
 		/// </summary>
 		public void PlayPooledSource(GameObject owner, AudioTypeDefinition type, AudioPlayMode audioPlayMode, params AudioClip[] audioClips) {
-			// A free pooled source is reused as is, keeping its earlier owner, type, mode and
-			// clips; the arguments apply only when a new one is created.
-			var source = this.pooledAudioSources.FirstOrDefault(x => x.IsPlaying == false);
+			// A free pooled source is reused only when its owner, type, mode and clips are the
+			// ones asked for; otherwise a new one is created.
+			var source = this.pooledAudioSources.FirstOrDefault(x => x.IsPlaying == false && x.Owner == owner && x.AudioType == type && x.AudioPlayMode == audioPlayMode && x.AudioClips.SequenceEqual(audioClips));
 			if (source == null) {
 				source = this.CreateAudioSource(owner, type, audioPlayMode, audioClips);
 				this.pooledAudioSources.Add(source);

@@ -81,10 +81,12 @@ namespace UnityExtension.Audio {
 							switch (this.AudioPlayMode) {
 								case AudioPlayMode.PlayContinous:
 									playIndex++;
-									// Stops after the last clip; IsPlaying stays true.
+									// Stops after the last clip, and IsPlaying with it.
 									if (playIndex < this.playList.Count) {
 										this.AudioSource.clip = this.playList[playIndex];
 										this.AudioSource.Play();
+									} else {
+										this.IsPlaying = false;
 									}
 									break;
 

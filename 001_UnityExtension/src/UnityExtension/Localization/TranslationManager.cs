@@ -36,8 +36,10 @@ namespace UnityExtension.Localization
 
         /// <summary>
         /// Changing the language reloads every translation from that language's file. A key that is
-        /// not in the file throws MissingTranslationException partway through the loop.
+        /// not in the file throws MissingTranslationException partway through the loop. Not stored,
+        /// so loading a file does not reload it again through this setter.
         /// </summary>
+        [XmlIgnore]
         public string LanguageCode
         {
             get => this.mLanguageCode;

@@ -79,17 +79,17 @@ namespace UnityExtension.ObjectPooling
             return obj.GameObject;
         }
 
-        public PooledObjectGroup CreateOrUpdatePooledObjectGroup(GameObject prefab, int numberOfObjectsToInstantiate = 0, bool growPooledObjects = true, bool forceInstanciation = false)
+        public PooledObjectGroup CreateOrUpdatePooledObjectGroup(GameObject prefab, int numberOfObjectsToInstantiate = 0, bool? growPooledObjects = null, bool forceInstanciation = false)
         {
             return this.CreateOrUpdatePooledObjectGroup(prefab.name, numberOfObjectsToInstantiate, growPooledObjects, forceInstanciation);
         }
 
         /// <summary>
         /// Groups are matched by name without regard to case. An existing group gets its grow flag
-        /// overwritten and is filled up to the given total; with the default total of 0 nothing is
-        /// added.
+        /// overwritten when one is given and is filled up to the given total; with the default
+        /// total of 0 nothing is added.
         /// </summary>
-        public PooledObjectGroup CreateOrUpdatePooledObjectGroup(string prefabName, int numberOfObjectsToInstantiate = 0, bool growPooledObjects = true, bool forceInstanciation = false)
+        public PooledObjectGroup CreateOrUpdatePooledObjectGroup(string prefabName, int numberOfObjectsToInstantiate = 0, bool? growPooledObjects = null, bool forceInstanciation = false)
         {
             var group = this.PooledObjectGroups.FirstOrDefault(x => x.Name.Equals(prefabName, System.StringComparison.InvariantCultureIgnoreCase));
             if (group == null)
@@ -99,7 +99,7 @@ namespace UnityExtension.ObjectPooling
                 this.PooledObjectGroups.Add(group);
             }
 
-            group.GrowPooledObjects = growPooledObjects;
+            group.GrowPooledObjects = growPooledObjects ?? group.GrowPooledObjects;
 
             if (forceInstanciation)
             {

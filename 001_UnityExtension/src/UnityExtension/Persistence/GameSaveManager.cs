@@ -32,13 +32,12 @@ namespace UnityExtension.Persistence
         #region Public Methods and Operators
 
         /// <summary>
-        /// The folder comes from the runtime type of classToSave, while Load uses typeof(T). A
-        /// derived instance saved as its base type is then stored where Load of the base type will
-        /// not look.
+        /// The folder comes from typeof(T), as in Load, so a derived instance saved as its base
+        /// type is found by Load of the base type.
         /// </summary>
         public static void Save<T>(T classToSave, string name)
         {
-            var path = GetPath(classToSave.GetType(), name);
+            var path = GetPath(typeof(T), name);
             SaveToPath(classToSave, path);
         }
 

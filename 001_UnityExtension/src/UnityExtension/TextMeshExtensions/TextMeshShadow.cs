@@ -23,6 +23,7 @@ namespace UnityExtension.TextMeshExtensions
 
         public Color Color;
 
+        [SerializeField, HideInInspector]
         private GameObject shadow;
 
         #endregion
@@ -85,21 +86,20 @@ namespace UnityExtension.TextMeshExtensions
                 return;
             }
 
-            // Only the reference field checks for an existing shadow. A new copy of this object
-            // can get a second Shadow child next to the copied one.
+            // The reference is serialized, so a copy of this object or a reloaded scene points at
+            // its own Shadow child instead of making a second one.
             if (this.shadow == null)
             {
                 this.shadow = new GameObject("Shadow", new[] { typeof(TextMesh) });
                 this.shadow.transform.SetParent(transform);
 
 
-                // The shadow is a child, so copying the parent scale makes the scale count twice.
-                this.shadow.transform.localScale = transform.localScale;
+                // The shadow is a child, so it takes the parent's scale at a local scale of one.
+                this.shadow.transform.localScale = Vector3.one;
 
                 var shadowMesh = this.shadow.GetComponent<MeshRenderer>();
-                // Taking MeshRenderer.material creates an instance of the material, which leaks in
-                // edit mode.
-                shadowMesh.material = new Material(MeshRenderer.material);
+                // The shared material, so no instance of it is made that would leak in edit mode.
+                shadowMesh.material = new Material(MeshRenderer.sharedMaterial);
                 shadowMesh.shadowCastingMode = ShadowCastingMode.Off;
                 shadowMesh.receiveShadows = false;                
             }

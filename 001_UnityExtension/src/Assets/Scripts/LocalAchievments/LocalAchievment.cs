@@ -36,8 +36,8 @@ namespace Assets.Scripts.LocalAchievments {
 				&& NPBinding.GameServices.IsAvailable()) {
 				NPBinding.GameServices.ReportProgressWithGlobalID(this.Id, percentCompleted, (status, error) => {
 					// Finished is set only on a successful report, so a failed final report is
-					// retried by the next Increase.
-					if (status && this.MaxStep <= this.Step) {
+					// retried by the next Increase; a second success for it finishes nothing again.
+					if (status && this.MaxStep <= this.Step && !this.Finished) {
 						this.Finished = true;
 
 						var achievmentEvent = this.OnFinished;

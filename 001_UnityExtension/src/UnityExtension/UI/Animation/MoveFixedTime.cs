@@ -31,8 +31,8 @@ namespace UnityExtension.UI.Animation
         #endregion
 
         /// <summary>
-        /// Every setter call fires FinishedMoving with the old Guid first, so starting a new move
-        /// also reports the end of the one before.
+        /// A setter call fires FinishedMoving with the old Guid first while that move has not
+        /// ended, so starting a new move also reports the end of the one before.
         /// </summary>
         private Guid currentGuid
         {
@@ -42,7 +42,10 @@ namespace UnityExtension.UI.Animation
             }
             set
             {
-                this.NotifyFinishedMoving();
+                if (this._currentGuid != Guid.Empty)
+                {
+                    this.NotifyFinishedMoving();
+                }
                 this._currentGuid = value;
             }
         }
@@ -77,13 +80,14 @@ namespace UnityExtension.UI.Animation
         }
 
         /// <summary>
-        /// Only the offset is removed: the move goes from the old start toward the plain end
-        /// position. With no offset it returns Guid.Empty and nothing happens.
+        /// Only the offset is removed: the move goes from the current position toward the plain
+        /// end position. With no offset it returns Guid.Empty and nothing happens.
         /// </summary>
         public Guid ClearOffset(float movementTime)
         {
             if (this.offset != Vector3.zero)
             {
+                this.startPosition = this.transform.localPosition;
                 this.startTime     = Time.time;
                 this.movementTime  = movementTime;
                 this.offset        = Vector3.zero;
@@ -130,7 +134,8 @@ namespace UnityExtension.UI.Animation
                     // frames.
                     this.transform.localPosition = this.endPosition + this.offset;
                     this.CancelLerping();
-                    this.NotifyFinishedMoving();
+                    // Reports the end of this move and clears its Guid, so it is not reported again.
+                    this.currentGuid = Guid.Empty;
                 }
             }
         }
