@@ -212,15 +212,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
     }
 
-    public struct RaycastHit2D
-    {
-        public Vector2 point;
-        public float distance;
-        public Collider2D collider;
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
-    }
-
     public static class Physics2D
     {
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return OverlapCircleAll(point, radius, -1); }
@@ -233,29 +224,6 @@ namespace UnityEngine
         private static Vector2 Closest(Bounds bounds, Vector2 point)
         {
             return new Vector2(Mathf.Clamp(point.x, bounds.min.x, bounds.max.x), Mathf.Clamp(point.y, bounds.min.y, bounds.max.y));
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-        {
-            var best = new RaycastHit2D();
-            var dir = direction.normalized;
-            foreach (var collider in Object.FindObjectsOfType<Collider2D>().Where(x => x.enabled))
-            {
-                float near = 0, far = distance;
-                var b = collider.bounds;
-                if (!Slab(origin.x, dir.x, b.min.x, b.max.x, ref near, ref far) || !Slab(origin.y, dir.y, b.min.y, b.max.y, ref near, ref far)) continue;
-                if (best.collider == null || near < best.distance) best = new RaycastHit2D { point = origin + dir * near, distance = near, collider = collider };
-            }
-            return best;
-        }
-
-        private static bool Slab(float origin, float dir, float min, float max, ref float near, ref float far)
-        {
-            if (Math.Abs(dir) < 1e-6f) return origin >= min && origin <= max;
-            float t1 = (min - origin) / dir, t2 = (max - origin) / dir;
-            near = Math.Max(near, Math.Min(t1, t2));
-            far = Math.Min(far, Math.Max(t1, t2));
-            return near <= far;
         }
     }
 
