@@ -78,7 +78,7 @@ namespace GameLibrary.Binding
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            lock (lockObject) return new List<T>(internalList).GetEnumerator();
+            return GetEnumerator();
         }
 
         public int IndexOf(T item)
