@@ -23,14 +23,14 @@ namespace GameLibrary
         /// <summary>
         /// Same lookup rules as GetProperty, applied to fields.
         /// </summary>
-        public static FieldInfo GetField(object dataContext, string propertyName)
+        public static FieldInfo GetField(object dataContext, string fieldName)
         {
             return dataContext.GetType().GetFields(BindingFlags.Static
                 | BindingFlags.Public
                 | BindingFlags.NonPublic
                 | BindingFlags.Instance)
-                    .FirstOrDefault(propertyInfo => propertyInfo.Name
-                        .Equals(propertyName,
+                    .FirstOrDefault(fieldInfo => fieldInfo.Name
+                        .Equals(fieldName,
                             System.StringComparison.OrdinalIgnoreCase));
         }
 
