@@ -12,7 +12,7 @@ public class RandomizeCoinsEffect : MonoBehaviour
     /// <summary>
     /// Shared by all coins so coins spawned in the same frame get different random values.
     /// </summary>
-    private static System.Random random = new global::System.Random();
+    private static System.Random random = new System.Random();
 
     public const float MinTime = 0.2f;
     public const float MaxTime = 0.6f;

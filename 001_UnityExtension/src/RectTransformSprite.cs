@@ -61,7 +61,7 @@ public class RectTransformSprite : MonoBehaviour {
 
         if (spriteHeightFraction != 0)
         {
-            localScaleY = (float)worldScreenHeight / y / (float)spriteHeightFraction;
+            localScaleY = (float)worldScreenHeight / y / spriteHeightFraction;
         }
 
         Vector3 newLocalScale = transform.localScale;

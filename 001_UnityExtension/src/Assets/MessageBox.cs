@@ -11,7 +11,7 @@ namespace Assets
 		{
 			// Each call creates a new popup instance from Resources; nothing reuses or closes an
 			// earlier one.
-			var prefab = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Text Messages/PopUp")) as GameObject;
+			var prefab = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Text Messages/PopUp"));
 			PopupViewModel popupViewModel = prefab.GetComponent<PopupViewModel>();
 			popupViewModel.Initialize(text, buttonEnabled, okayButtonText);
 		}
@@ -21,7 +21,7 @@ namespace Assets
 		/// </summary>
 		public static void ShowMessage(string text = null, string okayButtonText = null)
         {
-			var prefab = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Text Messages/PopUp")) as GameObject;
+			var prefab = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Text Messages/PopUp"));
 			PopupViewModel popupViewModel = prefab.GetComponent<PopupViewModel>();
 			popupViewModel.Initialize(text, true, okayButtonText);
         }

@@ -14,9 +14,9 @@ namespace Assets.UnityExtension.Color {
 				throw new ArgumentException("Correction factor has to be inbetween -1 and 1");
 			}
 
-			var red = (float) color.r;
-			var green = (float) color.g;
-			var blue = (float) color.b;
+			var red = color.r;
+			var green = color.g;
+			var blue = color.b;
 			var alpha = color.a;
 			
 			// Darken by scaling, e.g. r 0.8 with factor -0.25 becomes 0.6.
