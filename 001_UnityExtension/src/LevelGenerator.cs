@@ -42,7 +42,6 @@ public class LevelGenerator : MonoBehaviour
     {
         get
         {
-            var state = Player.Instance.PlayerState;
             if (charactersThisLevel == null || !charactersThisLevel.Any())
             {
                 charactersThisLevel = Player.Instance.AllCharacters.Select(x=>SeededRandom.GetSeededRandom(x.CharacterImages)).ToList();

@@ -27,8 +27,6 @@ public class ZoomCameraToShowAllObjects : ActionBase
 
     protected override bool Execute()
     {
-        bool zoomOut = true;
-
         // With no tagged objects left, scene 0 is reloaded.
         if (!GameObject.FindGameObjectsWithTag(this.ObjectsTag).Any())
         {
@@ -49,7 +47,7 @@ public class ZoomCameraToShowAllObjects : ActionBase
         float minScreenPointY = this.Camera.WorldToScreenPoint(new Vector2(0, minY)).y;
 
 
-        bool? reset = null;
+        bool? zoomOut = null;
 
         // Any bound past the 50-pixel margin means zoom out.
         if (maxScreenPointX > this.MaxScreenPointX
@@ -57,33 +55,33 @@ public class ZoomCameraToShowAllObjects : ActionBase
             || minScreenPointY < this.MinScreenPointY
             || minScreenPointX < this.MinScreenPointX)
         {
-            reset = true;
+            zoomOut = true;
         }
 
         // Zoom in only when every bound sits more than 100 pixels inside the edges. Between 50 and
         // 100 pixels is a dead band that stops oscillation.
-        if(!reset.HasValue &&
+        if(!zoomOut.HasValue &&
             maxScreenPointX < this.MaxScreenPointX - offset
             && maxScreenPointY < this.MaxScreenPointY - offset
             && minScreenPointY > this.MinScreenPointY + offset
             && minScreenPointX > this.MinScreenPointX + offset)
         {
-            reset = false;
+            zoomOut = false;
         }
 
-        if (reset == zoomOut)
+        if (zoomOut == true)
         {
             this.Camera.orthographicSize += this.currentDeltaSizeChange;
         }
 
-        if (reset == false)
+        if (zoomOut == false)
         {
             this.Camera.orthographicSize -= this.currentDeltaSizeChange;
         }
 
         // Repeating the same direction eases the step 30% toward MaxChange each run. A switch or a
         // dead-band run resets it to DeltaSizeChange.
-        if (this.lastZoomOut == reset && reset.HasValue)
+        if (this.lastZoomOut == zoomOut && zoomOut.HasValue)
         {
             this.currentDeltaSizeChange = Mathf.Lerp(
                 this.currentDeltaSizeChange, 
@@ -95,7 +93,7 @@ public class ZoomCameraToShowAllObjects : ActionBase
             this.currentDeltaSizeChange = this.DeltaSizeChange;
         }
 
-        this.lastZoomOut = reset;
+        this.lastZoomOut = zoomOut;
 
         return true;
     }

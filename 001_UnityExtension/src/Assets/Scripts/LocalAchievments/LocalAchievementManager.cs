@@ -263,11 +263,7 @@ namespace Assets.Scripts.LocalAchievments
                 if (Persistent.Id == id)
                     return Persistent;
 
-                var result = LocalAchievmentsOnLevelFinished.FirstOrDefault(x => x.Id == id);
-                if (result != null)
-                    return result;
-
-                return result;
+                return LocalAchievmentsOnLevelFinished.FirstOrDefault(x => x.Id == id);
             }
             catch (Exception e)
             {
