@@ -414,8 +414,8 @@ public class LevelGenerator : MonoBehaviour
     {
         return new Vector3
         (
-        x: BottomLeft.position.x + (tile.X * characterTileWidht) + UnityEngine.Random.Range(-(characterTileWidht / 4f), characterTileWidht / 4f),
-        y: BottomLeft.position.y + (tile.Y * characterTileHeight) + UnityEngine.Random.Range(-(characterTileHeight / 5f), characterTileHeight / 5f)
+        x: BottomLeft.position.x + (tile.X * characterTileWidht) + UnityEngine.Random.Range(-(characterTileWidht / tileFuzzinessX), characterTileWidht / tileFuzzinessX),
+        y: BottomLeft.position.y + (tile.Y * characterTileHeight) + UnityEngine.Random.Range(-(characterTileHeight / tileFuzzinessY), characterTileHeight / tileFuzzinessY)
         );
     }
 

@@ -22,8 +22,8 @@ public class RandomizeCoinsEffect : MonoBehaviour
 
     void Start()
     {
-        // Duration from minOffset to MaxTime in 0.01 steps; e.g. a draw of 50 gives 0.4 seconds.
-        var time = Mathf.Lerp(minOffset, MaxTime, random.Next(0, 100) / 100f);
+        // Duration from MinTime to MaxTime in 0.01 steps; e.g. a draw of 50 gives 0.4 seconds.
+        var time = Mathf.Lerp(MinTime, MaxTime, random.Next(0, 100) / 100f);
         var firstPositionOffset = Mathf.Lerp(minOffset, maxOffset, random.Next(0,100) / 100f);
         var secondPositionOffset = Mathf.Lerp(minOffset, maxOffset, random.Next(0,100) / 100f);
 

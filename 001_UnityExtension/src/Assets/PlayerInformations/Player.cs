@@ -34,7 +34,7 @@ namespace Assets.PlayerInformations
                 // default, then merged with the local save so neither side loses progress.
                 if (playerState == null)
                 {
-                    var cloudJson = NPBinding.CloudServices.GetString("PlayerState");
+                    var cloudJson = NPBinding.CloudServices.GetString(PlayerState.PlayerStateKey);
                     var defaultPlayerStateJson = Resources.Load<TextAsset>("DefaultPlayerState").text;
 
                     // An empty cloud value means a fresh install or account, so the cloud store is
@@ -42,7 +42,7 @@ namespace Assets.PlayerInformations
                     if (string.IsNullOrEmpty(cloudJson))
                     {
                         cloudJson = defaultPlayerStateJson;
-                        NPBinding.CloudServices.SetString("PlayerState", defaultPlayerStateJson);
+                        NPBinding.CloudServices.SetString(PlayerState.PlayerStateKey, defaultPlayerStateJson);
                     }
 
                     var defaultPlayerState = ClassSerializer.Deserialize<PlayerState>(defaultPlayerStateJson);
@@ -61,7 +61,7 @@ namespace Assets.PlayerInformations
                         SynchroniseLevels(defaultPlayerState, playerState);
                     }
 
-                    var playerStateFromPersistantLocation = GameSaveManager.Load<PlayerState>("PlayerState");
+                    var playerStateFromPersistantLocation = GameSaveManager.Load<PlayerState>(PlayerState.PlayerStateKey);
 
                     // The local save is merged in rather than replacing the cloud state, so the
                     // further progress of each source wins.
@@ -85,7 +85,7 @@ namespace Assets.PlayerInformations
                 // Only the cloud copy is written here; the local file is updated through
                 // PlayerState.Save.
                 playerState = value;
-                NPBinding.CloudServices.SetString("PlayerState", ClassSerializer.Serialize(playerState));
+                NPBinding.CloudServices.SetString(PlayerState.PlayerStateKey, ClassSerializer.Serialize(playerState));
             }
         }
 
@@ -234,9 +234,9 @@ namespace Assets.PlayerInformations
             // can update progress and achievements independently.
             this.SynchronisePlayerState(_changedKeys);
 
-            if (_changedKeys != null && _changedKeys.Contains("LocalAchievementManagerKey"))
+            if (_changedKeys != null && _changedKeys.Contains(LocalAchievementManager.LocalAchievementManagerKey))
             {
-                var achievementCloudJson = NPBinding.CloudServices.GetString("LocalAchievementManagerKey");
+                var achievementCloudJson = NPBinding.CloudServices.GetString(LocalAchievementManager.LocalAchievementManagerKey);
 
                 if (!string.IsNullOrEmpty(achievementCloudJson))
                 {
@@ -252,9 +252,9 @@ namespace Assets.PlayerInformations
         /// </summary>
         private void SynchronisePlayerState(string[] _changedKeys)
         {
-            if (_changedKeys != null && _changedKeys.Contains("PlayerState"))
+            if (_changedKeys != null && _changedKeys.Contains(PlayerState.PlayerStateKey))
             {
-                var playerStateJson = NPBinding.CloudServices.GetString("PlayerState");
+                var playerStateJson = NPBinding.CloudServices.GetString(PlayerState.PlayerStateKey);
 
                 if (!string.IsNullOrEmpty(playerStateJson))
                 {
