@@ -227,7 +227,7 @@ public class LevelGenerator : MonoBehaviour
             }
         }
 
-        List<Sprite> Characters = new List<Sprite>(this.Characters);
+        List<Sprite> characters = new List<Sprite>(this.Characters);
         var numberOfEasy = 0;
 
         for (int i = 0; i < ObjectPairs; i++)
@@ -236,9 +236,9 @@ public class LevelGenerator : MonoBehaviour
             var scale = UnityEngine.Random.Range(0.2f, 0.35f);
             info.LocalScale = new Vector3(scale, scale, scale);
 
-            info.Character = Characters[UnityEngine.Random.Range(0, Characters.Count())];
+            info.Character = characters[UnityEngine.Random.Range(0, characters.Count())];
             // Removing the chosen sprite keeps each character to a single pair per level.
-            Characters.Remove(info.Character);
+            characters.Remove(info.Character);
 
             // The first member ignores distance. Only the second member is kept away from the
             // first according to DifficultyLevel.

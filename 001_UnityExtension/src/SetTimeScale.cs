@@ -10,7 +10,7 @@ public class SetTimeScale : ActionBase
 
     public float StartingTimeScale = -1;
 
-    private float startFixedDeltaTime;
+    private float startTimeScale;
 
     public bool AlternateStartStop;
 
@@ -19,18 +19,18 @@ public class SetTimeScale : ActionBase
         // Any value above -1 replaces the scale captured at Awake as the restore value.
         if (this.StartingTimeScale > -1)
         {
-            this.startFixedDeltaTime = this.StartingTimeScale;
+            this.startTimeScale = this.StartingTimeScale;
         }
         else
         {
-            this.startFixedDeltaTime = Time.timeScale;
+            this.startTimeScale = Time.timeScale;
         }
     }
 
 
     protected override bool Stop()
     {
-        Time.timeScale = this.startFixedDeltaTime;
+        Time.timeScale = this.startTimeScale;
         // Resetting the flag makes the next alternating run apply TimeScale again.
         this.doNormalExecute = true;
         return true;
